@@ -39,7 +39,7 @@ public class AudioManager : MonoBehaviour {
         }
         // Picks one of the move clips at random on each call and plays it at twice the normal
         // volume scale.
-        AudioClip ac = moveSoundEffects[RandomManager.getInt(0, moveSoundEffects.Count-1)];
+        AudioClip ac = moveSoundEffects[RandomManager.getInt(0, moveSoundEffects.Count)];
         soundEffectSource.PlayOneShot(ac, 2);
     }
 

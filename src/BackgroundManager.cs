@@ -26,7 +26,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void Add()
     {
-        int rand = RandomManager.getInt(0, ObjList.Count - 1);
+        int rand = RandomManager.getInt(0, ObjList.Count);
         if (!ObjList[rand].activeSelf)
         {
             ObjList[rand].SetActive(true);
