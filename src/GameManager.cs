@@ -337,12 +337,12 @@ public class GameManager : MonoBehaviour {
         // restore score (enough to redo the restoration of UI above)
         var rowCount = grid.GetLength(0);
         var colCount = grid.GetLength(1);
-        // The score is recounted from the Fulfilled tiles in the snapshot, and targetScore keeps
-        // its value from Awake.
-        currentScore = 0;
+        // The score is what targetScore from Awake still lacks: the slots left in the snapshot.
+        // Removed slots are empty, and slots filled before Awake are not in targetScore.
+        currentScore = targetScore;
         foreach (var tile in grid) {
-            if (tile.isType(TileType.Fulfilled)) {
-                currentScore++;
+            if (tile.isType(TileType.Expecting) || tile.isType(TileType.ExpectingRemove)) {
+                currentScore--;
             }
         }
 
