@@ -164,4 +164,53 @@ public class GameTests : IDisposable
         ProgressManager.setCurrentLevelNo(37);
         Assert.Equal(36, ProgressManager.getCurrentLevelNo());
     }
+
+    [Fact]
+    public void RestartPutsTheStartBoardBackWithNoHistory()
+    {
+        playLevel(2, "d");
+        Assert.Contains("\nc木 c木 w e林\n", play("restart"));
+        console.GetStringBuilder().Clear();
+        Assert.Contains("\nc木 c木 w e林\n", play("undo"));
+        Assert.DoesNotContain("sound: undo", console.ToString());
+    }
+
+    [Fact]
+    public void AStuckMoveLeavesNoHistory()
+    {
+        Assert.Contains("\nw c木 e木\n", playLevel(1, "dw"));
+        Assert.EndsWith("sound: wrong\n", console.ToString());
+        Assert.Contains("\nc木 w e木\n", play("undo"));
+    }
+
+    [Fact]
+    public void MergeLooksUpTheRuleInEachDirection()
+    {
+        MergeRuleManager.loadRulesIfNotLoaded();
+        Func<char, char, UserInput, char?> merge = (current, target, direction) => MergeRuleManager.tryMerge(
+            Tile.createCharacterTile(current, 1, 1), Tile.createCharacterTile(target, 0, 0), direction)?.getChar();
+        Assert.Equal('休', merge('木', '亻', UserInput.Left));
+        Assert.Equal('休', merge('亻', '木', UserInput.Right));
+        Assert.Equal('森', merge('林', '木', UserInput.Up));
+        Assert.Equal('森', merge('木', '林', UserInput.Down));
+        Assert.Null(merge('亻', '木', UserInput.Left));
+        Assert.Null(merge('日', '女', UserInput.Right));
+    }
+
+    [Fact]
+    public void LevelTokensGiveTileTypes()
+    {
+        Func<Tile, string> token = t => t.getType() + (t.getChar() == '\0' ? "" : t.getChar().ToString());
+        Assert.Equal("Expecting吕 None None", string.Join(" ", Enumerable.Range(0, 3).Select(c => token(LevelLoadManager.loadLevel(13)[0, c]))));
+        Assert.Equal("Character亻 Character亻 ExpectingRemove亻 Character门 Expecting们",
+            string.Join(" ", Enumerable.Range(0, 5).Select(c => token(LevelLoadManager.loadLevel(14)[1, c]))));
+        Assert.Equal(TileType.Empty, LevelLoadManager.loadLevel(14)[0, 2].getType());
+    }
+
+    [Fact]
+    public void ExplanationDropsAnEmptyPart()
+    {
+        Assert.Equal("树木", DictionaryManager.getExplanation('木'));
+        Assert.Equal("树林\n木+木", DictionaryManager.getExplanation('林'));
+    }
 }
