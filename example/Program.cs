@@ -13,6 +13,9 @@ using UnityEngine.UI;
 public static class Program
 {
     private const float frameTime = 1 / 60f;
+    private static readonly Dictionary<string, KeyCode> keys = new Dictionary<string, KeyCode> { { "w", KeyCode.W }, { "a", KeyCode.A }, { "s", KeyCode.S }, { "d", KeyCode.D } };
+    private static readonly Dictionary<string, Vector2> swipes = new Dictionary<string, Vector2> { { "up", new Vector2(0, 1) }, { "down", new Vector2(0, -1) }, { "left", new Vector2(-1, 0) }, { "right", new Vector2(1, 0) } };
+    private static readonly Dictionary<string, string> kinds = new Dictionary<string, string> { { "Character", "c" }, { "Expecting", "e" }, { "Fulfilled", "f" }, { "ExpectingRemove", "r" } };
 
     public static GameManager gameManager;
     public static BackgroundManager backgroundManager;
@@ -54,8 +57,6 @@ public static class Program
     public static bool command(string name)
     {
         var scene = Host.sceneName;
-        var keys = new Dictionary<string, KeyCode> { { "w", KeyCode.W }, { "a", KeyCode.A }, { "s", KeyCode.S }, { "d", KeyCode.D } };
-        var swipes = new Dictionary<string, Vector2> { { "up", new Vector2(0, 1) }, { "down", new Vector2(0, -1) }, { "left", new Vector2(-1, 0) }, { "right", new Vector2(1, 0) } };
         if (scene == "Board" && keys.ContainsKey(name))
         {
             Input.press(keys[name]);
@@ -108,9 +109,9 @@ public static class Program
         {
             levelSelect.backButton.GetComponent<Button>().onClick.Invoke();
         }
-        else if (scene == "LevelSelect" && int.TryParse(name, out var levelNo) && levelButton(levelNo) != null)
+        else if (scene == "LevelSelect" && int.TryParse(name, out var levelNo) && levelButton(levelNo) is GameObject button)
         {
-            levelButton(levelNo).GetComponent<Button>().onClick.Invoke();
+            button.GetComponent<Button>().onClick.Invoke();
         }
         else if (scene == "Dictionary" && name == "back")
         {
@@ -191,7 +192,6 @@ public static class Program
         {
             tokens[height - (int) Math.Round(cell.transform.position.y), (int) Math.Round(cell.transform.position.x)] = "w";
         }
-        var kinds = new Dictionary<string, string> { { "Character", "c" }, { "Expecting", "e" }, { "Fulfilled", "f" }, { "ExpectingRemove", "r" } };
         foreach (var tile in Host.sceneObjects.Where(o => o.name == "Foreground Tile"))
         {
             var kind = kinds[tile.GetComponent<SpriteRenderer>().sprite.name];

@@ -87,8 +87,7 @@ public class GameTests : IDisposable
     [Fact]
     public void SwipesMoveLikeKeys()
     {
-        ProgressManager.setCurrentLevelNo(4);
-        play("restart");
+        playLevel(4, "");
         Assert.Contains("\nc炎\nw\nw\n", play("swipe up", "swipe up"));
         Assert.Contains("\nc炎\nw\nw\n", play("swipe left"));
     }
