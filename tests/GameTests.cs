@@ -82,6 +82,8 @@ public class GameTests : IDisposable
         Assert.Contains("\nw w c木 e木\n", playLevel(5, "dd"));
         Assert.Contains("\nw c木 w e木\n", play("undo"));
         Assert.Contains("level: 六", play("d", "d"));
+        Assert.Contains("level: 五\nw c木 w e木\n", playLevel(5, "d"));
+        Assert.Contains("level: 五\nw c木 w e木\n", play("dict", "back", "undo", "d"));
     }
 
     [Fact]
