@@ -24,7 +24,7 @@ public class DictionaryManager
         pronounciations = new Dictionary<char, string>();
         explanations = new Dictionary<char, string>();
         isElementary = new Dictionary<char, bool>();
-        string[] lines = ResourceManager.Load<TextAsset>("Explanations/WordExplanations").text.Split('\n');
+        string[] lines = ResourceManager.Load<TextAsset>("Explanations/WordExplanations").text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string line in lines)
         {
             // Column 0 is the elementary flag ('1' means true), 1 is the character, 2 the

@@ -17,7 +17,7 @@ public class MergeRuleManager
         // Each line is a key character followed by space-separated tokens whose first character is
         // the partner and whose third character is the result; the second character is not read. A
         // duplicate key or partner makes Dictionary.Add throw.
-        string[] lines = ResourceManager.Load<TextAsset>(filePath).text.Split('\n');
+        string[] lines = ResourceManager.Load<TextAsset>(filePath).text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string line in lines)
         {
             Dictionary<char, char> secondHalf = new Dictionary<char, char>();
