@@ -124,9 +124,9 @@ public class VisualManager
         GameObject objectToMove = tileGrid[fromRow, fromCol];
 
         Vector3 targetpos = anchorGrid[toRow, toCol];
-        float animationDuration = 12f;
+        float animationSpeed = 12f;
 
-        animationManager.startMoveAnimation(objectToMove, targetpos, animationDuration);
+        animationManager.startMoveAnimation(objectToMove, targetpos, animationSpeed);
         tileGrid[toRow, toCol] = objectToMove;
         tileGrid[fromRow, fromCol] = null;
     }
@@ -147,9 +147,9 @@ public class VisualManager
         // staying tile while it slides in.
         LayoutManager.setObjectToToBeKilledLayer(movingTile);
 
-        float animationDuration = 12f;
+        float animationSpeed = 12f;
 
-        animationManager.startMergeAnimation(movingTile, stayingTile, animationDuration);
+        animationManager.startMergeAnimation(movingTile, stayingTile, animationSpeed);
         // Only the source cell is cleared; the destination keeps the staying object, which now
         // shows the merged character.
         tileGrid[fromRow, fromCol] = null;
@@ -168,9 +168,9 @@ public class VisualManager
         updateTileTexture(stayingTile, to, layoutManager);
         LayoutManager.setObjectToToBeKilledLayer(movingTile);
 
-        float animationDuration = 12f;
+        float animationSpeed = 12f;
 
-        animationManager.startDisappearAnimation(movingTile, stayingTile, animationDuration);
+        animationManager.startDisappearAnimation(movingTile, stayingTile, animationSpeed);
         tileGrid[fromRow, fromCol] = null;
         tileGrid[toRow, toCol] = null;
 
