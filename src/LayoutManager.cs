@@ -23,7 +23,7 @@ public class LayoutManager
     /// text value is one above its tile so a character stays over its own tile.
     /// </summary>
     public static readonly int toBeKilledTileLayer = 1;
-    public static readonly int toBeKillTileTextLayer = 2;
+    public static readonly int toBeKilledTileTextLayer = 2;
     public static readonly int staticTileLayer = 3;
     public static readonly int staticTileTextLayer = 4;
     public static readonly int dynamicTileLayer = 5;
@@ -88,7 +88,6 @@ public class LayoutManager
 
     public Sprite createSpriteWithTexture2D(Texture2D texture)
     {
-        float width = texture.width;
         var pivot = new Vector2(0.5f, 0.5f);
         // Pixels-per-unit equals the texture width, so the sprite is exactly one world unit wide
         // whatever its resolution, matching the anchor spacing.
@@ -96,7 +95,7 @@ public class LayoutManager
             texture, 
             new Rect(0.0f, 0.0f, texture.width, texture.height), 
             pivot, 
-            width, 
+            texture.width, 
             0, 
             SpriteMeshType.Tight);
     }
@@ -145,6 +144,6 @@ public class LayoutManager
     public static void setObjectToToBeKilledLayer(GameObject gameObject)
     {
         gameObject.GetComponent<SpriteRenderer>().sortingOrder = toBeKilledTileLayer;
-        gameObject.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = toBeKillTileTextLayer;
+        gameObject.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sortingOrder = toBeKilledTileTextLayer;
     }
 }
