@@ -215,8 +215,8 @@ public class DisappearAnimation : Animation {
         // Evaluated separately for the same reason as in MergeAnimation, so the move and the fade
         // run in parallel.
         var finishedMove = updateMove(deltaTime);
-        var finishedEmphasize = updateDisappear(deltaTime);
-        return finishedMove && finishedEmphasize;
+        var finishedDisappear = updateDisappear(deltaTime);
+        return finishedMove && finishedDisappear;
     }
 
     private bool updateMove(float deltaTime) {
