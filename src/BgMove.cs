@@ -21,12 +21,12 @@ public class BgMove : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float height = transform.localPosition.y;
+        float y = transform.localPosition.y;
         if (transform.localPosition.x < -screenWidth / 2 - objWidth / 2)
         {
-            transform.localPosition = new Vector2(screenWidth / 2 + objWidth / 2, height);
+            transform.localPosition = new Vector2(screenWidth / 2 + objWidth / 2, y);
         }
-        float width = transform.localPosition.x;
-        transform.localPosition = new Vector2(width - (screenWidth / MoveTime) * Time.deltaTime, height);
+        float x = transform.localPosition.x;
+        transform.localPosition = new Vector2(x - (screenWidth / MoveTime) * Time.deltaTime, y);
     }
 }

@@ -15,30 +15,30 @@ public class ShipMove : MonoBehaviour
     void OnEnable()
     {
         objWidth = gameObject.GetComponent<RectTransform>().rect.width;
-        var width = transform.localPosition.y;
+        var y = transform.localPosition.y;
         screenWidth = Screen.width;
         // Places the element just outside the left edge while keeping its current y.
-        transform.localPosition = new Vector2(-screenWidth / 2 - objWidth / 2, width);
+        transform.localPosition = new Vector2(-screenWidth / 2 - objWidth / 2, y);
     }
 
     // Update is called once per frame
     void Update()
     {
-        float height = transform.localPosition.y;
+        float y = transform.localPosition.y;
         if (IsFly)
         {
             // Screen.height / 100 is integer division, so a 1920-pixel screen gives 19 units of
             // rise per second.
-            height += Screen.height / 100 * Time.deltaTime;
+            y += Screen.height / 100 * Time.deltaTime;
         }
         if (transform.localPosition.x > screenWidth / 2 + objWidth / 2)
         {
-            transform.localPosition = new Vector2(-screenWidth / 2 - objWidth / 2, height);
+            transform.localPosition = new Vector2(-screenWidth / 2 - objWidth / 2, y);
             // Deactivating here stops Update until the object is enabled again, and OnEnable then
             // resets the start position.
             gameObject.SetActive(false);
         }
-        float width = transform.localPosition.x;
-        transform.localPosition = new Vector2(width + (screenWidth / MoveTime) * Time.deltaTime, height);
+        float x = transform.localPosition.x;
+        transform.localPosition = new Vector2(x + (screenWidth / MoveTime) * Time.deltaTime, y);
     }
 }
