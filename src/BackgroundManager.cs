@@ -19,9 +19,9 @@ public class BackgroundManager : MonoBehaviour
         BgList[ProgressManager.getCurrentLevelNo() / 5].SetActive(true);
         // The int overload of Random.Range excludes its maximum, so x falls in [-width/2,
         // width/2).
-        TowerList[0].transform.localPosition = new Vector2((float)Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[0].transform.localPosition.y);
-        TowerList[1].transform.localPosition = new Vector2((float)Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[1].transform.localPosition.y);
-        TowerList[2].transform.localPosition = new Vector2((float)Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[2].transform.localPosition.y);
+        TowerList[0].transform.localPosition = new Vector2(Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[0].transform.localPosition.y);
+        TowerList[1].transform.localPosition = new Vector2(Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[1].transform.localPosition.y);
+        TowerList[2].transform.localPosition = new Vector2(Random.Range(-Screen.width / 2, Screen.width / 2), TowerList[2].transform.localPosition.y);
     }
 
     public void Add()
